@@ -62,7 +62,7 @@ namespace sggComLib
         internal Document(string Chemin)
         {
             _Chemin = Chemin;
-            foreach (string ligne in File.ReadAllLines(Chemin).Where(l => l.Trim() != ""))
+            foreach (string ligne in File.ReadAllLines(Chemin))
             {
                 string[] colonnes = ligne.Split(';');
                 Lignes(int.Parse(colonnes[0])).Add(colonnes.Skip(1).ToArray());
