@@ -97,14 +97,14 @@ namespace FenvaRio.Sage50c
 
         /// <summary>
         /// Busy-waits in 1 ms steps against Environment.TickCount rather than one long sleep.
-        /// TickCount is a signed int that wraps roughly every 24.9 days, so a wake time computed
-        /// just before the wrap can make the loop wait far longer than asked.
+        /// TickCount is a signed int that wraps roughly every 24.9 days, so the loop counts the
+        /// ticks elapsed since the start, which stays right across the wrap.
         /// </summary>
         private void Sleep(long MilliSecondes)
         {
-            double myWakeTime;          // tick to wake up
-            myWakeTime = Environment.TickCount + MilliSecondes;
-            while (Environment.TickCount < myWakeTime)
+            int myStartTime;          // tick at the start
+            myStartTime = Environment.TickCount;
+            while (unchecked(Environment.TickCount - myStartTime) < MilliSecondes)
                 System.Threading.Thread.Sleep(1);
         }
         
@@ -380,7 +380,7 @@ namespace FenvaRio.Sage50c
                 ProjectData.ClearProjectError();
             }
 
-           
+            this._CielDocument = null;
            
             System.GC.Collect();
             System.GC.WaitForPendingFinalizers();
@@ -395,7 +395,6 @@ namespace FenvaRio.Sage50c
             System.GC.Collect();
             Sleep(50);
 
-            this._CielDocument = null;
             this._CielApplication = null;
             this._IsOpen = false;
 
@@ -536,7 +535,8 @@ namespace FenvaRio.Sage50c
 
         /// <summary>
         /// Returns true when the account already exists, in which case nothing is changed. On a
-        /// failed save, ErrorMessage is built from descriptions 2 and 3 of the Verif object.
+        /// failed save, ErrorMessage is built from the exception's text, if the save threw, and
+        /// descriptions 2 and 3 of the Verif object.
         /// </summary>
         public bool CreateCustomerAccountingNumber(string Number, string Caption)
         {
@@ -546,6 +546,7 @@ namespace FenvaRio.Sage50c
             if (_CielDocument != null)
             {
                 sggComLib.Verif V;
+                string Erreur = "";
 
                 // Assumes a file is open; X would be null if CielSoc could not be obtained.
                 WGestCom.CtaEngCompte X = this.CreateCtaEngCompte();
@@ -568,12 +569,12 @@ namespace FenvaRio.Sage50c
                         ProjectData.SetProjectError(exc);
                         Exception ex = exc;
                         Ok = false;
-
+                        Erreur = ex.Message + System.Environment.NewLine;
                         ProjectData.ClearProjectError();
                     }
 
                     if (V.Errors > 0 | !Ok)
-                        _ErrorMessage = V.Desc(2).ToString() + System.Environment.NewLine + V.Desc(3).ToString();
+                        _ErrorMessage = Erreur + V.Desc(2).ToString() + System.Environment.NewLine + V.Desc(3).ToString();
 
                 }
                 else
