@@ -79,8 +79,7 @@ namespace FenvaRio.Sage50c
             catch (Exception exc)
             {
                 ProjectData.SetProjectError(exc);
-                Exception ex = exc;
-                System.Diagnostics.Debug.Print(ex.Message);
+                System.Diagnostics.Debug.Print(exc.Message);
                 ProjectData.ClearProjectError();
             }
             finally
@@ -147,7 +146,6 @@ namespace FenvaRio.Sage50c
                     catch (Exception exc)
                     {
                         ProjectData.SetProjectError(exc);
-                        Exception ex = exc;
                         
                         _CielApplication = null;
 
@@ -239,14 +237,13 @@ namespace FenvaRio.Sage50c
                 catch (Exception exc)
                 {
                     ProjectData.SetProjectError(exc);
-                    Exception ex = exc;
 
                     _CielDocument = null;
 
                     string x = "";
-                    x += ex.Message;
-                    if( ex.InnerException !=null)
-                        x += "\r\n" + ex.InnerException.Message;
+                    x += exc.Message;
+                    if( exc.InnerException !=null)
+                        x += "\r\n" + exc.InnerException.Message;
 
                     _ErrorMessage = x;
                    
@@ -306,12 +303,11 @@ namespace FenvaRio.Sage50c
                 catch (Exception exc)
                 {
                     ProjectData.SetProjectError(exc);
-                    Exception ex = exc;
 
                     string x = "";
-                    x += ex.Message;
-                    if (ex.InnerException != null)
-                        x += "\r\n" + ex.InnerException.Message;
+                    x += exc.Message;
+                    if (exc.InnerException != null)
+                        x += "\r\n" + exc.InnerException.Message;
 
                     _ErrorMessage = x;
 
@@ -352,7 +348,6 @@ namespace FenvaRio.Sage50c
             catch (Exception exc)
             {
                 ProjectData.SetProjectError(exc);
-                Exception ex = exc;
                ProjectData.ClearProjectError();
             }
         }
@@ -375,7 +370,6 @@ namespace FenvaRio.Sage50c
             catch (Exception exc)
             {
                 ProjectData.SetProjectError(exc);
-                Exception ex = exc;
                 
                 ProjectData.ClearProjectError();
             }
@@ -567,9 +561,8 @@ namespace FenvaRio.Sage50c
                     catch (Exception exc)
                     {
                         ProjectData.SetProjectError(exc);
-                        Exception ex = exc;
                         Ok = false;
-                        Erreur = ex.Message + System.Environment.NewLine;
+                        Erreur = exc.Message + System.Environment.NewLine;
                         ProjectData.ClearProjectError();
                     }
 
@@ -658,7 +651,6 @@ namespace FenvaRio.Sage50c
                 catch (Exception exc)
                 {
                     ProjectData.SetProjectError(exc);
-                    Exception ex = exc;
                     ProjectData.ClearProjectError();
                 }
 
@@ -670,7 +662,6 @@ namespace FenvaRio.Sage50c
                 catch (Exception exc)
                 {
                     ProjectData.SetProjectError(exc);
-                    Exception ex = exc;
                     ProjectData.ClearProjectError();
                 }
 
@@ -682,7 +673,6 @@ namespace FenvaRio.Sage50c
             catch (Exception exc)
             {
                 ProjectData.SetProjectError(exc);
-                Exception ex = exc;
                 ProjectData.ClearProjectError();
             }
             
