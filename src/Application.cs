@@ -240,12 +240,11 @@ namespace FenvaRio.Sage50c
 
                     _CielDocument = null;
 
-                    string x = "";
-                    x += exc.Message;
+                    string Erreur = exc.Message;
                     if( exc.InnerException !=null)
-                        x += "\r\n" + exc.InnerException.Message;
+                        Erreur += "\r\n" + exc.InnerException.Message;
 
-                    _ErrorMessage = x;
+                    _ErrorMessage = Erreur;
                    
                     _IsOpen = false;
                     _Database = "";
@@ -304,12 +303,11 @@ namespace FenvaRio.Sage50c
                 {
                     ProjectData.SetProjectError(exc);
 
-                    string x = "";
-                    x += exc.Message;
+                    string Erreur = exc.Message;
                     if (exc.InnerException != null)
-                        x += "\r\n" + exc.InnerException.Message;
+                        Erreur += "\r\n" + exc.InnerException.Message;
 
-                    _ErrorMessage = x;
+                    _ErrorMessage = Erreur;
 
                     ProjectData.ClearProjectError();
                 }
@@ -542,20 +540,20 @@ namespace FenvaRio.Sage50c
                 sggComLib.Verif V;
                 string Erreur = "";
 
-                // Assumes a file is open; X would be null if CielSoc could not be obtained.
-                WGestCom.CtaEngCompte X = this.CreateCtaEngCompte();
-                if (!X.Exist(Number))
+                // Assumes a file is open; Compte would be null if CielSoc could not be obtained.
+                WGestCom.CtaEngCompte Compte = this.CreateCtaEngCompte();
+                if (!Compte.Exist(Number))
                 {
-                    X.Create();
+                    Compte.Create();
 
-                    X.Type = eCtaCptType.kCtaCptTypeClient;
-                    X.Numero = Number;
-                    X.Intitule = Caption;
+                    Compte.Type = eCtaCptType.kCtaCptTypeClient;
+                    Compte.Numero = Number;
+                    Compte.Intitule = Caption;
 
                     V = this.CielApp.CreateVerif();
                     try
                     {
-                        if (X.Save(V))
+                        if (Compte.Save(V))
                             Ok = true;
                     }
                     catch (Exception exc)
