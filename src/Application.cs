@@ -582,7 +582,7 @@ namespace FenvaRio.Sage50c
         /// the computed line back. The order is never saved. Any failure returns the object with
         /// whatever fields were already filled.
         /// </summary>
-        public FenvaRio.Sage50c.Classes.CustomerProductPrice getCustomerProductPrice(string CustomerKey, string ProductKey, double Quantity)
+        public Classes.CustomerProductPrice getCustomerProductPrice(string CustomerKey, string ProductKey, double Quantity)
         {
             Classes.CustomerProductPrice p = new Classes.CustomerProductPrice();
 
@@ -591,7 +591,7 @@ namespace FenvaRio.Sage50c
 
                 string CustomerKeyExt = "";
                 
-                sggComLib.Table tbl = FenvaRio.Sage50c.Application.Instance().CielSoc.OpenTable(97003);
+                sggComLib.Table tbl = this.CielSoc.OpenTable(97003);
                 // Walks the customer table on index 1 and stops at the first key that differs from
                 // CustomerKey. CustomerKeyExt therefore holds that differing key, or the last key
                 // read.
@@ -607,7 +607,7 @@ namespace FenvaRio.Sage50c
                 }
                 
                 // Create 'Commande' Document 
-                WGestCom.WgcEngPieceCli doc = FenvaRio.Sage50c.Application.Instance().CreateWgcEngPieceCli();
+                WGestCom.WgcEngPieceCli doc = this.CreateWgcEngPieceCli();
                 // The type of document decides which price and discount rules the line receives.
                 doc.Create(WGestCom.eWgcType.kWgcTypeCde);
                
@@ -617,7 +617,7 @@ namespace FenvaRio.Sage50c
                 doc.Client = CustomerKeyExt;
 
                 // add line to get default price for a customer
-                WGestCom.WgcEngLineCli line = FenvaRio.Sage50c.Application.Instance().CreateWgcEngLineCli();
+                WGestCom.WgcEngLineCli line = this.CreateWgcEngLineCli();
 
                 // fill new line fields
                 line.Article = ProductKey;
@@ -635,7 +635,6 @@ namespace FenvaRio.Sage50c
                 // get data from line fields
                 p.PrixUnitaireHT = line.PUHT;
                 p.PrixUnitaireTTC = line.PUTTC;
-                p.TauxRemise = line.TauxRemise;
                 p.TauxRemise = line.TauxRemise;
 
                 // Field ids 20 and 21 are read as strings. If a value cannot be converted, the
