@@ -89,8 +89,6 @@ namespace FenvaRio.Sage50c.Classes
             this.Type = "";
             this.CodeBQ = "";
             this.Journal = "";
-            this._Code = "";
-            this._Libelle = "";
         }
 
         /// <summary>
@@ -99,8 +97,6 @@ namespace FenvaRio.Sage50c.Classes
         /// </summary>
         public ModeReglement(string CodeReglement, string LibelleReglement)
         {
-            this.Code = "";
-            this.Libelle = "";
             this.Type = "";
             this.CodeBQ = "";
             this.Journal = "";
